@@ -1,8 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
-using UglyToad.PdfPig.Writer;
-using UglyToad.PdfPig.Fonts.Standard14Fonts;
 using A = DocumentFormat.OpenXml.Drawing;
 using P = DocumentFormat.OpenXml.Presentation;
 using S = DocumentFormat.OpenXml.Spreadsheet;
@@ -83,24 +85,50 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// A PDF with one page per entry, each page of the given size in points carrying its text.
+        /// A PDF with one page per entry, each page of the given size in points carrying its text in
+        /// Helvetica, and with the given XMP packet as its catalog's /Metadata where one is given.
         /// </summary>
-        internal static string Pdf(string path, double width, double height, params string[] pages)
+        internal static string Pdf(string path, double width, double height, string xmp, params string[] pages)
         {
-            var builder = new PdfDocumentBuilder();
-            var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+            var objects = new List<string>();
+            int count = pages.Length;
+            string kids = string.Join(" ", Enumerable.Range(0, count).Select(i => (4 + 2 * i) + " 0 R"));
+            objects.Add("<</Type/Catalog/Pages 2 0 R" + (xmp == null ? "" : "/Metadata " + (4 + 2 * count) + " 0 R") + ">>");
+            objects.Add("<</Type/Pages/Kids[" + kids + "]/Count " + count + ">>");
+            objects.Add("<</Type/Font/Subtype/Type1/BaseFont/Helvetica>>");
             foreach (string text in pages)
             {
-                PdfPageBuilder page = builder.AddPage(width, height);
-                page.AddText(text, 14, new UglyToad.PdfPig.Core.PdfPoint(72, height - 100), font);
+                objects.Add(FormattableString.Invariant($"<</Type/Page/Parent 2 0 R/MediaBox[0 0 {width} {height}]/Resources<</Font<</F1 3 0 R>>>>/Contents {objects.Count + 2} 0 R>>"));
+                objects.Add(Stream("", FormattableString.Invariant($"BT /F1 14 Tf 72 {height - 100} Td ({text}) Tj ET")));
             }
-            File.WriteAllBytes(path, builder.Build());
+            if (xmp != null)
+            {
+                objects.Add(Stream("/Type/Metadata/Subtype/XML", xmp));
+            }
+
+            var pdf = new StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (int i = 0; i < objects.Count; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            int xref = pdf.Length;
+            pdf.Append("xref\n0 ").Append(objects.Count + 1).Append("\n0000000000 65535 f \n");
+            offsets.ForEach(offset => pdf.Append(offset.ToString("D10")).Append(" 00000 n \n"));
+            pdf.Append("trailer\n<</Size ").Append(objects.Count + 1).Append("/Root 1 0 R>>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            File.WriteAllText(path, pdf.ToString(), Encoding.ASCII);
             return path;
         }
 
         internal static string Pdf(string path, params string[] pages)
         {
-            return Pdf(path, 595, 842, pages);
+            return Pdf(path, 595, 842, null, pages);
+        }
+
+        private static string Stream(string entries, string content)
+        {
+            return "<<" + entries + "/Length " + content.Length + ">>\nstream\n" + content + "\nendstream";
         }
     }
 }

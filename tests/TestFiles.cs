@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Microsoft.Win32;
 
 namespace Security.Tests
 {
@@ -13,6 +14,19 @@ namespace Security.Tests
             string path = Path.Combine(Path.GetTempPath(), "security-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(path);
             return path;
+        }
+
+        /// <summary>
+        /// The endpoint uid the agent's registry key holds, which NativeMethod.GetUid reads.
+        /// </summary>
+        internal static string SetAgentUid()
+        {
+            const string uid = "test-endpoint-uid";
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\EvleBex\\NSecAgent"))
+            {
+                key.SetValue("Uid", uid);
+            }
+            return uid;
         }
 
         internal static string RepositoryRoot()

@@ -1,22 +1,120 @@
 // Stand-in for the DevExpress document API (DevExpress.Pdf): only the members JALTELIO.API.Doc calls.
-// Text is read through PdfPig.
+// Text is read through PdfPig; the document itself is opened and saved through PDFsharp.
 using System;
+using System.IO;
 using System.Linq;
+using System.Text;
+using DevExpress.Pdf.Xmp;
+using PdfSharp.Pdf.IO;
 using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 
 namespace DevExpress.Pdf
 {
+    public class PdfMetadata
+    {
+        internal PdfMetadata(string data)
+        {
+            Data = data;
+        }
+
+        /// <summary>
+        /// The XMP packet's text.
+        /// </summary>
+        public string Data { get; private set; }
+    }
+
+    public class PdfDocument
+    {
+        private readonly PdfSharp.Pdf.PdfDocument _document;
+
+        internal PdfDocument(byte[] content)
+        {
+            _document = PdfReader.Open(new MemoryStream(content), PdfDocumentOpenMode.Modify);
+            var metadata = _document.Internals.Catalog.Elements.GetDictionary("/Metadata");
+            if (metadata != null && metadata.Stream != null)
+            {
+                Metadata = new PdfMetadata(Encoding.UTF8.GetString(metadata.Stream.UnfilteredValue));
+            }
+        }
+
+        /// <summary>
+        /// The catalog's /Metadata stream; null when the file has none.
+        /// </summary>
+        public PdfMetadata Metadata { get; private set; }
+
+        public void SetMetadata(XmpDocument metadata)
+        {
+            Metadata = new PdfMetadata(metadata.ToString());
+        }
+
+        /// <summary>
+        /// PDFsharp writes an XMP packet of its own on every save; where the document has metadata,
+        /// an incremental update then gives that metadata object this document's packet again.
+        /// </summary>
+        internal byte[] Save()
+        {
+            var stream = new MemoryStream();
+            _document.Save(stream, false);
+            var reference = _document.Internals.Catalog.Elements.GetReference("/Metadata");
+            if (Metadata == null || reference == null)
+            {
+                return stream.ToArray();
+            }
+
+            string written = Encoding.GetEncoding(28591).GetString(stream.ToArray());
+            int trailer = written.LastIndexOf("trailer", StringComparison.Ordinal);
+            int dictionaryStart = written.IndexOf("<<", trailer, StringComparison.Ordinal);
+            string dictionary = written.Substring(dictionaryStart + 2, written.IndexOf(">>", dictionaryStart, StringComparison.Ordinal) - dictionaryStart - 2);
+            int start = written.LastIndexOf("startxref", StringComparison.Ordinal) + "startxref".Length;
+            string previousXref = written.Substring(start).Trim().Split('\r', '\n')[0];
+
+            byte[] packet = Encoding.UTF8.GetBytes(Metadata.Data);
+            stream.Seek(0, SeekOrigin.End);
+            long objectOffset = stream.Length + 1;
+            Write(stream, "\n" + reference.ObjectNumber + " 0 obj\n<</Type/Metadata/Subtype/XML/Length " + packet.Length + ">>\nstream\n");
+            stream.Write(packet, 0, packet.Length);
+            Write(stream, "\nendstream\nendobj\n");
+            long xrefOffset = stream.Length;
+            Write(stream, "xref\n" + reference.ObjectNumber + " 1\n" + objectOffset.ToString("D10") + " 00000 n \n" +
+                          "trailer\n<<" + dictionary + "/Prev " + previousXref + ">>\nstartxref\n" + xrefOffset + "\n%%EOF\n");
+            return stream.ToArray();
+        }
+
+        private static void Write(Stream stream, string text)
+        {
+            byte[] bytes = Encoding.ASCII.GetBytes(text);
+            stream.Write(bytes, 0, bytes.Length);
+        }
+    }
+
     public class PdfDocumentProcessor : IDisposable
     {
         private string _file;
+        private PdfDocument _document;
 
         public void LoadDocument(string file)
         {
-            if (!System.IO.File.Exists(file))
+            if (!File.Exists(file))
             {
-                throw new System.IO.FileNotFoundException("PDF file not found.", file);
+                throw new FileNotFoundException("PDF file not found.", file);
             }
             _file = file;
+            _document = null;
+        }
+
+        /// <summary>
+        /// The loaded document, opened on first use; null before LoadDocument.
+        /// </summary>
+        public PdfDocument Document
+        {
+            get
+            {
+                if (_document == null && _file != null)
+                {
+                    _document = new PdfDocument(File.ReadAllBytes(_file));
+                }
+                return _document;
+            }
         }
 
         /// <summary>
@@ -31,9 +129,15 @@ namespace DevExpress.Pdf
             }
         }
 
+        public void SaveDocument(string file)
+        {
+            File.WriteAllBytes(file, Document.Save());
+        }
+
         public void CloseDocument()
         {
             _file = null;
+            _document = null;
         }
 
         public void Dispose()

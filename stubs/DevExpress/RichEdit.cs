@@ -2,7 +2,10 @@
 // calls. OpenXml-family documents are read through DocumentFormat.OpenXml; no served package reads
 // Doc, Dot, Rtf, OpenDocument or ePub, so those throw NotSupportedException.
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml;
+using DevExpress.Office;
 using DocumentFormat.OpenXml.Packaging;
 using Paragraph = DocumentFormat.OpenXml.Wordprocessing.Paragraph;
 
@@ -28,6 +31,8 @@ namespace DevExpress.XtraRichEdit
         /// </summary>
         public string Text { get; private set; } = string.Empty;
 
+        public API.Native.Document Document { get; } = new API.Native.Document();
+
         public void LoadDocument(string file, DocumentFormat format)
         {
             if (!IsOpenXml(format))
@@ -50,6 +55,64 @@ namespace DevExpress.XtraRichEdit
 
         public void Dispose()
         {
+        }
+    }
+}
+
+namespace DevExpress.XtraRichEdit.API.Native
+{
+    public interface ICustomXmlPart
+    {
+        XmlDocument CustomXmlPartDocument { get; }
+    }
+
+    public class Document
+    {
+        private byte[] _content;
+
+        /// <summary>
+        /// The main document part's custom XML parts.
+        /// </summary>
+        public CustomXmlPartCollection CustomXmlParts { get; private set; } = new CustomXmlPartCollection();
+
+        /// <summary>
+        /// Only OpenXml-family documents can be loaded; anything else throws NotSupportedException.
+        /// </summary>
+        public void LoadDocument(string file)
+        {
+            byte[] content = File.ReadAllBytes(file);
+            var parts = new CustomXmlPartCollection();
+            try
+            {
+                using (var stream = new MemoryStream(content))
+                using (WordprocessingDocument document = WordprocessingDocument.Open(stream, false))
+                {
+                    parts.Load(document.MainDocumentPart);
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new NotSupportedException("Only OpenXml Word documents can be loaded: " + file, ex);
+            }
+            _content = content;
+            CustomXmlParts = parts;
+        }
+
+        public void SaveDocument(string file, DocumentFormat format)
+        {
+            if (!RichEditDocumentServer.IsOpenXml(format))
+            {
+                throw new NotSupportedException("Word documents in the " + format + " format cannot be saved.");
+            }
+            using (var stream = new MemoryStream())
+            {
+                stream.Write(_content, 0, _content.Length);
+                using (WordprocessingDocument document = WordprocessingDocument.Open(stream, true))
+                {
+                    CustomXmlParts.Save(document.MainDocumentPart);
+                }
+                File.WriteAllBytes(file, stream.ToArray());
+            }
         }
     }
 }

@@ -1,9 +1,12 @@
 // Stand-in for the DevExpress document API (DevExpress.Spreadsheet): only the members JALTELIO.API.Doc
-// calls. Workbooks are read through ExcelDataReader.
+// calls. Workbooks are read through ExcelDataReader, their custom XML parts through DocumentFormat.OpenXml.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Xml;
+using DevExpress.Office;
+using DocumentFormat.OpenXml.Packaging;
 using ExcelDataReader;
 
 namespace DevExpress.Spreadsheet
@@ -18,6 +21,24 @@ namespace DevExpress.Spreadsheet
         Xltx,
         Xltm,
         Xlsb
+    }
+
+    public interface ICustomXmlPart
+    {
+        XmlDocument CustomXmlPartDocument { get; }
+    }
+
+    public class WorkbookImportOptions
+    {
+        /// <summary>
+        /// The stand-in always throws on a workbook it cannot read.
+        /// </summary>
+        public bool ThrowExceptionOnInvalidDocument { get; set; }
+    }
+
+    public class WorkbookOptions
+    {
+        public WorkbookImportOptions Import { get; } = new WorkbookImportOptions();
     }
 
     public class Cell
@@ -59,6 +80,15 @@ namespace DevExpress.Spreadsheet
     public class Workbook : IDisposable
     {
         private readonly List<Worksheet> _worksheets = new List<Worksheet>();
+        private byte[] _content;
+        private DocumentFormat _format;
+
+        public WorkbookOptions Options { get; } = new WorkbookOptions();
+
+        /// <summary>
+        /// The workbook part's custom XML parts (OpenXml workbooks only).
+        /// </summary>
+        public CustomXmlPartCollection CustomXmlParts { get; private set; } = new CustomXmlPartCollection();
 
         public IList<Worksheet> Worksheets
         {
@@ -67,7 +97,71 @@ namespace DevExpress.Spreadsheet
 
         public void LoadDocument(string file, DocumentFormat format)
         {
-            ReadWorksheets(File.ReadAllBytes(file), format);
+            Load(File.ReadAllBytes(file), format);
+        }
+
+        /// <summary>
+        /// The format comes from the content: a ZIP package is Xlsx, an OLE file Xls, anything else Csv.
+        /// </summary>
+        public void LoadDocument(string file)
+        {
+            using (FileStream stream = File.OpenRead(file))
+            {
+                LoadDocument(stream);
+            }
+        }
+
+        public void LoadDocument(Stream stream)
+        {
+            var buffer = new MemoryStream();
+            stream.CopyTo(buffer);
+            byte[] content = buffer.ToArray();
+            bool zip = content.Length >= 4 && content[0] == 0x50 && content[1] == 0x4B;
+            bool ole = content.Length >= 8 && content[0] == 0xD0 && content[1] == 0xCF && content[2] == 0x11 && content[3] == 0xE0;
+            Load(content, zip ? DocumentFormat.Xlsx : ole ? DocumentFormat.Xls : DocumentFormat.Csv);
+        }
+
+        /// <summary>
+        /// Writes the workbook with its custom XML parts; only OpenXml workbooks can be written.
+        /// </summary>
+        public void SaveDocument(string file)
+        {
+            if (!IsOpenXml(_format))
+            {
+                throw new NotSupportedException("Workbooks in the " + _format + " format cannot be saved.");
+            }
+            using (var stream = new MemoryStream())
+            {
+                stream.Write(_content, 0, _content.Length);
+                using (SpreadsheetDocument document = SpreadsheetDocument.Open(stream, true))
+                {
+                    CustomXmlParts.Save(document.WorkbookPart);
+                }
+                File.WriteAllBytes(file, stream.ToArray());
+            }
+        }
+
+        private void Load(byte[] content, DocumentFormat format)
+        {
+            ReadWorksheets(content, format);
+            var parts = new CustomXmlPartCollection();
+            if (IsOpenXml(format))
+            {
+                using (var stream = new MemoryStream(content))
+                using (SpreadsheetDocument document = SpreadsheetDocument.Open(stream, false))
+                {
+                    parts.Load(document.WorkbookPart);
+                }
+            }
+            _content = content;
+            _format = format;
+            CustomXmlParts = parts;
+        }
+
+        private static bool IsOpenXml(DocumentFormat format)
+        {
+            return format == DocumentFormat.Xlsx || format == DocumentFormat.Xlsm ||
+                   format == DocumentFormat.Xltx || format == DocumentFormat.Xltm;
         }
 
         private void ReadWorksheets(byte[] content, DocumentFormat format)

@@ -1,7 +1,6 @@
 using System;
 using NSEC.Util;
 using System.Xml;
-using DevExpress.Office.History;
 using DevExpress.XtraRichEdit.API.Native;
 using System.IO;
 
