@@ -1,6 +1,10 @@
 // Stand-in for the DevExpress document API (DevExpress.Pdf): only the members JALTELIO.API.Doc calls.
-// Text is read through PdfPig; the document itself is opened and saved through PDFsharp.
+// Text is read through PdfPig; the document itself is opened and saved through PDFsharp, and pages are
+// rendered by poppler's pdftoppm.
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -23,6 +27,64 @@ namespace DevExpress.Pdf
         public string Data { get; private set; }
     }
 
+    public class PdfRectangle
+    {
+        internal PdfRectangle(double width, double height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        /// <summary>
+        /// In points; 0 for a box the page does not have.
+        /// </summary>
+        public double Width { get; private set; }
+
+        public double Height { get; private set; }
+    }
+
+    public class PdfPage
+    {
+        internal PdfPage(PdfSharp.Pdf.PdfPage page)
+        {
+            // PDFsharp's CropBox getter adds an empty box to a page that has none, so it is read
+            // only where the page has one.
+            CropBox = page.Elements.ContainsKey("/CropBox")
+                ? new PdfRectangle(page.CropBox.Width, page.CropBox.Height)
+                : new PdfRectangle(0, 0);
+            MediaBox = new PdfRectangle(page.MediaBox.Width, page.MediaBox.Height);
+        }
+
+        public PdfRectangle CropBox { get; private set; }
+
+        public PdfRectangle MediaBox { get; private set; }
+    }
+
+    /// <summary>
+    /// Custom properties kept in the document information dictionary.
+    /// </summary>
+    public class PdfCustomProperties
+    {
+        private readonly PdfSharp.Pdf.PdfDictionary _info;
+
+        internal PdfCustomProperties(PdfSharp.Pdf.PdfDictionary info)
+        {
+            _info = info;
+        }
+
+        public bool TryGetValue(string key, out string value)
+        {
+            bool found = _info.Elements.ContainsKey("/" + key);
+            value = found ? _info.Elements.GetString("/" + key) : null;
+            return found;
+        }
+
+        public string this[string key]
+        {
+            set { _info.Elements.SetString("/" + key, value); }
+        }
+    }
+
     public class PdfDocument
     {
         private readonly PdfSharp.Pdf.PdfDocument _document;
@@ -35,7 +97,13 @@ namespace DevExpress.Pdf
             {
                 Metadata = new PdfMetadata(Encoding.UTF8.GetString(metadata.Stream.UnfilteredValue));
             }
+            Pages = _document.Pages.Cast<PdfSharp.Pdf.PdfPage>().Select(page => new PdfPage(page)).ToList();
+            CustomProperties = new PdfCustomProperties(_document.Info);
         }
+
+        public IList<PdfPage> Pages { get; private set; }
+
+        public PdfCustomProperties CustomProperties { get; private set; }
 
         /// <summary>
         /// The catalog's /Metadata stream; null when the file has none.
@@ -126,6 +194,42 @@ namespace DevExpress.Pdf
             {
                 return string.Join(Environment.NewLine,
                     document.GetPages().Select(page => ContentOrderTextExtractor.GetText(page)));
+            }
+        }
+
+        /// <summary>
+        /// The page (numbered from 1) rendered by pdftoppm, its longer side largestEdgeLength pixels.
+        /// </summary>
+        public Bitmap CreateBitmap(int pageNumber, int largestEdgeLength)
+        {
+            string prefix = Path.Combine(Path.GetTempPath(), "pdftoppm_" + Guid.NewGuid().ToString("N"));
+            var startInfo = new ProcessStartInfo("pdftoppm",
+                string.Format("-f {0} -l {0} -scale-to {1} -png -singlefile \"{2}\" \"{3}\"", pageNumber, largestEdgeLength, _file, prefix))
+            {
+                UseShellExecute = false,
+                RedirectStandardError = true
+            };
+            using (Process process = Process.Start(startInfo))
+            {
+                string error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                {
+                    throw new InvalidOperationException("pdftoppm failed on page " + pageNumber + ": " + error);
+                }
+            }
+
+            string image = prefix + ".png";
+            try
+            {
+                using (Image loaded = Image.FromFile(image))
+                {
+                    return new Bitmap(loaded);
+                }
+            }
+            finally
+            {
+                File.Delete(image);
             }
         }
 

@@ -1,7 +1,10 @@
 // Stand-in for the DevExpress document API (DevExpress.XtraRichEdit): only the members JALTELIO.API.Doc
 // calls. OpenXml-family documents are read through DocumentFormat.OpenXml; no served package reads
-// Doc, Dot, Rtf, OpenDocument or ePub, so those throw NotSupportedException.
+// Doc, Dot, Rtf, OpenDocument or ePub, so those throw NotSupportedException. A new document's sections
+// and images are exported to PDF through PDFsharp.
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -32,6 +35,40 @@ namespace DevExpress.XtraRichEdit
         public string Text { get; private set; } = string.Empty;
 
         public API.Native.Document Document { get; } = new API.Native.Document();
+
+        /// <summary>
+        /// Point is the one unit: sizes and margins are in points.
+        /// </summary>
+        public DocumentUnit Unit { get; set; } = DocumentUnit.Point;
+
+        /// <summary>
+        /// One PDF page per section at its page size, each of its images drawn at the section's
+        /// top-left margin with the image's Size.
+        /// </summary>
+        public void ExportToPdf(Stream stream)
+        {
+            using (var pdf = new PdfSharp.Pdf.PdfDocument())
+            {
+                foreach (API.Native.Section section in Document.Sections)
+                {
+                    PdfSharp.Pdf.PdfPage page = pdf.AddPage();
+                    page.Width = PdfSharp.Drawing.XUnit.FromPoint(section.Page.Width);
+                    page.Height = PdfSharp.Drawing.XUnit.FromPoint(section.Page.Height);
+                    using (PdfSharp.Drawing.XGraphics graphics = PdfSharp.Drawing.XGraphics.FromPdfPage(page))
+                    {
+                        foreach (API.Native.DocumentImage image in section.Images)
+                        {
+                            image.Source.Stream.Position = 0;
+                            using (PdfSharp.Drawing.XImage picture = PdfSharp.Drawing.XImage.FromStream(image.Source.Stream))
+                            {
+                                graphics.DrawImage(picture, section.Margins.Left, section.Margins.Top, image.Size.Width, image.Size.Height);
+                            }
+                        }
+                    }
+                }
+                pdf.Save(stream, false);
+            }
+        }
 
         public void LoadDocument(string file, DocumentFormat format)
         {
@@ -66,9 +103,91 @@ namespace DevExpress.XtraRichEdit.API.Native
         XmlDocument CustomXmlPartDocument { get; }
     }
 
+    public class SectionMargins
+    {
+        public float Left { get; set; } = 72;
+        public float Right { get; set; } = 72;
+        public float Top { get; set; } = 72;
+        public float Bottom { get; set; } = 72;
+    }
+
+    public class SectionPage
+    {
+        public float Width { get; set; } = 612;
+        public float Height { get; set; } = 792;
+    }
+
+    /// <summary>
+    /// Page size and margins in points (a new section is Letter with one-inch margins), and the
+    /// images appended while it was the last section.
+    /// </summary>
+    public class Section
+    {
+        public SectionMargins Margins { get; } = new SectionMargins();
+        public SectionPage Page { get; } = new SectionPage();
+        internal readonly List<DocumentImage> Images = new List<DocumentImage>();
+    }
+
+    public class DocumentImageSource
+    {
+        internal Stream Stream { get; private set; }
+
+        public static DocumentImageSource FromStream(Stream stream)
+        {
+            return new DocumentImageSource { Stream = stream };
+        }
+    }
+
+    public class DocumentImage
+    {
+        internal DocumentImageSource Source { get; set; }
+        public float ScaleX { get; set; } = 1f;
+        public float ScaleY { get; set; } = 1f;
+        public SizeF Size { get; set; }
+    }
+
+    public class DocumentImageCollection
+    {
+        private readonly Document _document;
+
+        internal DocumentImageCollection(Document document)
+        {
+            _document = document;
+        }
+
+        /// <summary>
+        /// Appends the image to the document's last section.
+        /// </summary>
+        public DocumentImage Append(DocumentImageSource source)
+        {
+            var image = new DocumentImage { Source = source };
+            _document.Sections[_document.Sections.Count - 1].Images.Add(image);
+            return image;
+        }
+    }
+
     public class Document
     {
         private byte[] _content;
+
+        public Document()
+        {
+            Sections = new List<Section> { new Section() };
+            Images = new DocumentImageCollection(this);
+        }
+
+        public DocumentUnit Unit { get; set; } = DocumentUnit.Point;
+
+        public IList<Section> Sections { get; private set; }
+
+        public DocumentImageCollection Images { get; private set; }
+
+        public Section AppendSection()
+        {
+            var section = new Section();
+            Sections.Add(section);
+            return section;
+        }
 
         /// <summary>
         /// The main document part's custom XML parts.
