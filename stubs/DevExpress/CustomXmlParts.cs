@@ -1,5 +1,6 @@
 // Stand-in for the DevExpress document API: the custom XML parts of an OpenXml document or workbook,
 // read from and written to the package through DocumentFormat.OpenXml.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +38,42 @@ namespace DevExpress.Office
             _parts.Add(new StoredXmlPart(null, (XmlDocument)document.Clone()));
         }
 
-        internal void Load(OpenXmlPartContainer container)
+        /// <summary>
+        /// Reads the parts of the package's main part (the main document part of a Word document,
+        /// the workbook part of a workbook).
+        /// </summary>
+        internal void Load(byte[] content, Func<Stream, bool, OpenXmlPackage> open)
+        {
+            using (var stream = new MemoryStream(content))
+            using (OpenXmlPackage package = open(stream, false))
+            {
+                Load(MainPart(package));
+            }
+        }
+
+        /// <summary>
+        /// Writes the package, with these parts saved into its main part, to file.
+        /// </summary>
+        internal void Save(byte[] content, string file, Func<Stream, bool, OpenXmlPackage> open)
+        {
+            using (var stream = new MemoryStream())
+            {
+                stream.Write(content, 0, content.Length);
+                using (OpenXmlPackage package = open(stream, true))
+                {
+                    Save(MainPart(package));
+                }
+                File.WriteAllBytes(file, stream.ToArray());
+            }
+        }
+
+        private static OpenXmlPartContainer MainPart(OpenXmlPackage package)
+        {
+            var word = package as WordprocessingDocument;
+            return word != null ? (OpenXmlPartContainer)word.MainDocumentPart : ((SpreadsheetDocument)package).WorkbookPart;
+        }
+
+        private void Load(OpenXmlPartContainer container)
         {
             _parts.Clear();
             foreach (CustomXmlPart part in container.GetPartsOfType<CustomXmlPart>())
@@ -51,7 +87,7 @@ namespace DevExpress.Office
             }
         }
 
-        internal void Save(OpenXmlPartContainer container)
+        private void Save(OpenXmlPartContainer container)
         {
             foreach (StoredXmlPart stored in _parts)
             {

@@ -203,11 +203,7 @@ namespace DevExpress.XtraRichEdit.API.Native
             var parts = new CustomXmlPartCollection();
             try
             {
-                using (var stream = new MemoryStream(content))
-                using (WordprocessingDocument document = WordprocessingDocument.Open(stream, false))
-                {
-                    parts.Load(document.MainDocumentPart);
-                }
+                parts.Load(content, WordprocessingDocument.Open);
             }
             catch (Exception ex)
             {
@@ -223,15 +219,7 @@ namespace DevExpress.XtraRichEdit.API.Native
             {
                 throw new NotSupportedException("Word documents in the " + format + " format cannot be saved.");
             }
-            using (var stream = new MemoryStream())
-            {
-                stream.Write(_content, 0, _content.Length);
-                using (WordprocessingDocument document = WordprocessingDocument.Open(stream, true))
-                {
-                    CustomXmlParts.Save(document.MainDocumentPart);
-                }
-                File.WriteAllBytes(file, stream.ToArray());
-            }
+            CustomXmlParts.Save(_content, file, WordprocessingDocument.Open);
         }
     }
 }

@@ -130,15 +130,7 @@ namespace DevExpress.Spreadsheet
             {
                 throw new NotSupportedException("Workbooks in the " + _format + " format cannot be saved.");
             }
-            using (var stream = new MemoryStream())
-            {
-                stream.Write(_content, 0, _content.Length);
-                using (SpreadsheetDocument document = SpreadsheetDocument.Open(stream, true))
-                {
-                    CustomXmlParts.Save(document.WorkbookPart);
-                }
-                File.WriteAllBytes(file, stream.ToArray());
-            }
+            CustomXmlParts.Save(_content, file, SpreadsheetDocument.Open);
         }
 
         private void Load(byte[] content, DocumentFormat format)
@@ -147,11 +139,7 @@ namespace DevExpress.Spreadsheet
             var parts = new CustomXmlPartCollection();
             if (IsOpenXml(format))
             {
-                using (var stream = new MemoryStream(content))
-                using (SpreadsheetDocument document = SpreadsheetDocument.Open(stream, false))
-                {
-                    parts.Load(document.WorkbookPart);
-                }
+                parts.Load(content, SpreadsheetDocument.Open);
             }
             _content = content;
             _format = format;
