@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using DocumentFormat.OpenXml;
@@ -124,6 +125,60 @@ namespace Security.Tests
         internal static string Pdf(string path, params string[] pages)
         {
             return Pdf(path, 595, 842, null, pages);
+        }
+
+        /// <summary>
+        /// An .rtf, .odt or .epub (by the path's extension) of a first and a second paragraph: the RTF
+        /// escapes non-ASCII characters as \'hh, the .odt makes the first a heading, the .epub puts both
+        /// in one chapter.
+        /// </summary>
+        internal static string WordText(string path, string first, string second)
+        {
+            switch (Path.GetExtension(path))
+            {
+                case ".rtf":
+                    string escaped = string.Concat(second.Select(c => c > 127 ? "\\'" + ((int)c).ToString("x2") : c.ToString()));
+                    File.WriteAllText(path, @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}{\info{\creatim\yr2026\mo12\dy14\hr9\min30}}\f0 " +
+                        first + @"\par " + escaped + @"\par}", Encoding.ASCII);
+                    return path;
+                case ".odt":
+                    return Zip(path, "mimetype", "application/vnd.oasis.opendocument.text", "content.xml",
+                        "<office:document-content xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\">" +
+                        "<office:body><office:text><text:h text:outline-level=\"1\">" + first + "</text:h><text:p>" + second + "</text:p></office:text></office:body></office:document-content>");
+                default:
+                    return Zip(path, "mimetype", "application/epub+zip",
+                        "META-INF/container.xml", "<container version=\"1.0\" xmlns=\"urn:oasis:names:tc:opendocument:xmlns:container\"><rootfiles>" +
+                        "<rootfile full-path=\"content.opf\" media-type=\"application/oebps-package+xml\"/></rootfiles></container>",
+                        "content.opf", "<package xmlns=\"http://www.idpf.org/2007/opf\" version=\"3.0\" unique-identifier=\"id\">" +
+                        "<metadata xmlns:dc=\"http://purl.org/dc/elements/1.1/\"><dc:identifier id=\"id\">memo</dc:identifier><dc:title>Memo</dc:title></metadata>" +
+                        "<manifest><item id=\"nav\" href=\"nav.xhtml\" media-type=\"application/xhtml+xml\" properties=\"nav\"/>" +
+                        "<item id=\"c1\" href=\"c1.xhtml\" media-type=\"application/xhtml+xml\"/></manifest><spine><itemref idref=\"c1\"/></spine></package>",
+                        "nav.xhtml", Xhtml("<nav xmlns:epub=\"http://www.idpf.org/2007/ops\" epub:type=\"toc\"><ol><li><a href=\"c1.xhtml\">Memo</a></li></ol></nav>"),
+                        "c1.xhtml", Xhtml("<p>" + first + "</p><p>" + second + "</p>"));
+            }
+        }
+
+        private static string Xhtml(string body)
+        {
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><html xmlns=\"http://www.w3.org/1999/xhtml\"><head><title>Memo</title></head><body>" + body + "</body></html>";
+        }
+
+        /// <summary>
+        /// A zip of the given entries, each a name followed by its UTF-8 text, in that order.
+        /// </summary>
+        private static string Zip(string path, params string[] namesAndTexts)
+        {
+            using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
+            {
+                for (int i = 0; i < namesAndTexts.Length; i += 2)
+                {
+                    using (var writer = new StreamWriter(zip.CreateEntry(namesAndTexts[i]).Open()))
+                    {
+                        writer.Write(namesAndTexts[i + 1]);
+                    }
+                }
+            }
+            return path;
         }
 
         private static string Stream(string entries, string content)

@@ -29,6 +29,16 @@ namespace Security.Tests
             Assert.Equal(new[] { "Hello Word", "Second paragraph" }, text.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
         }
 
+        [Theory]
+        [InlineData("memo.rtf")]
+        [InlineData("memo.odt")]
+        [InlineData("memo.epub")]
+        public void ReadsRtfOpenDocumentAndEpubParagraphsInOrder(string name)
+        {
+            string text = TextExt.GetPureText(DocFiles.WordText(In(name), "Memo heading", "Caf\u00e9 au lait"));
+            Assert.Equal(new[] { "Memo heading", "Caf\u00e9 au lait" }, text.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+        }
+
         [Fact]
         public void ReadsEveryExcelCell()
         {

@@ -1,11 +1,13 @@
 // Stand-in for the DevExpress document API (DevExpress.XtraRichEdit): only the members JALTELIO.API.Doc
-// calls. OpenXml-family documents are read through DocumentFormat.OpenXml; no served package reads
-// Doc, Dot, Rtf, OpenDocument or ePub, so those throw NotSupportedException. A new document's sections
-// and images are exported to PDF through PDFsharp.
+// calls. OpenXml-family documents are read through DocumentFormat.OpenXml, Rtf through RtfPipe's HTML,
+// OpenDocument text from its content.xml and ePub through VersOne.Epub; no served package reads Doc or
+// Dot, so those throw NotSupportedException. A new document's sections and images are exported to PDF
+// through PDFsharp.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Xml;
 using DevExpress.Office;
@@ -72,6 +74,27 @@ namespace DevExpress.XtraRichEdit
 
         public void LoadDocument(string file, DocumentFormat format)
         {
+            switch (format)
+            {
+                case DocumentFormat.Rtf:
+                    using (FileStream rtf = File.OpenRead(file))
+                    {
+                        Text = string.Join(Environment.NewLine, Paragraphs(new StringReader(RtfPipe.Rtf.ToHtml(rtf))));
+                    }
+                    return;
+                case DocumentFormat.OpenDocument:
+                    using (var zip = new ZipArchive(File.OpenRead(file)))
+                    using (var content = new StreamReader(zip.GetEntry("content.xml").Open()))
+                    {
+                        Text = string.Join(Environment.NewLine, Paragraphs(content));
+                    }
+                    return;
+                case DocumentFormat.ePub:
+                    Text = string.Join(Environment.NewLine, VersOne.Epub.EpubReader.ReadBook(file).ReadingOrder
+                        .SelectMany(chapter => Paragraphs(new StringReader(chapter.Content))));
+                    return;
+            }
+
             if (!IsOpenXml(format))
             {
                 throw new NotSupportedException("Word documents in the " + format + " format are not supported.");
@@ -82,6 +105,34 @@ namespace DevExpress.XtraRichEdit
                 Text = string.Join(Environment.NewLine,
                     document.MainDocumentPart.Document.Body.Descendants<Paragraph>().Select(p => p.InnerText));
             }
+        }
+
+        /// <summary>
+        /// The text of each paragraph and heading of an XML document in document order: HTML's p, h1 to
+        /// h6 and li (RtfPipe writes list and outline paragraphs as li), OpenDocument's text:p and text:h.
+        /// </summary>
+        private static IEnumerable<string> Paragraphs(TextReader xml)
+        {
+            var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
+            var document = new XmlDocument();
+            using (XmlReader reader = XmlReader.Create(xml, settings))
+            {
+                document.Load(reader);
+            }
+            return document.SelectNodes("//*").Cast<XmlElement>().Where(IsParagraph).Select(e => e.InnerText).ToList();
+        }
+
+        /// <summary>
+        /// A list item counts only when it holds no paragraph or list item of its own.
+        /// </summary>
+        private static bool IsParagraph(XmlElement element)
+        {
+            string name = element.LocalName;
+            if (name == "li")
+            {
+                return !element.SelectNodes(".//*").Cast<XmlElement>().Any(IsParagraph);
+            }
+            return name == "p" || name == "h" || (name.Length == 2 && name[0] == 'h' && char.IsDigit(name[1]));
         }
 
         internal static bool IsOpenXml(DocumentFormat format)
