@@ -44,7 +44,7 @@ namespace Security.Tests
         public void SetThenGetGivesOneEntry(string name)
         {
             string file = Make(name);
-            DocTrace.SetDocTraceInfo(file, false, "explorer.exe");
+            Assert.True(DocTrace.SetDocTraceInfo(file, false, "explorer.exe"));
 
             DocTraceInfo info = Get(file);
             Assert.False(string.IsNullOrEmpty(info.DocID));

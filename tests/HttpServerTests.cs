@@ -108,6 +108,8 @@ namespace Security.Tests
             string docx = DocFiles.Docx(Path.Combine(_folder, "traced.docx"), "text");
             Answer set = Get("/doctrace/set/?path=" + Quoted(docx) + "&force=0&trigger=outlook.exe");
             Assert.Equal(HttpStatusCode.OK, set.StatusCode);
+            File.WriteAllText(Path.Combine(_folder, "broken.docx"), "not a document");
+            Assert.Equal(HttpStatusCode.InternalServerError, Get("/doctrace/set/?path=" + Quoted(Path.Combine(_folder, "broken.docx")) + "&force=0&trigger=outlook.exe").StatusCode);
 
             string xml = Get("/doctrace/get/?path=" + Quoted(docx)).Body;
             Assert.StartsWith("<nsec_doc_trace ID=", xml);

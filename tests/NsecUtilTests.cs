@@ -117,6 +117,7 @@ namespace Security.Tests
             Assert.Equal(new DateTime(2024, 1, 2), DBHelper.GetDateTime("2024-01-02"));
             Assert.Equal(42, DBHelper.GetInt("42"));
             Assert.Equal("&lt;a&nbsp;href=&quot;x&quot;&gt;&amp;&#39;<br/>", DBHelper.HtmlEncode("<a href=\"x\">&'\n"));
+            Assert.Equal("C:&#92;temp", DBHelper.HtmlEncode("C:\\temp"));
         }
 
         [Fact]
@@ -145,6 +146,7 @@ namespace Security.Tests
 
             Assert.Equal("cert file not exist.", Assert.Throws<Exception>(() => CertificateHelper.ImportCertificateAndAcl(pfx + ".missing", passwd, 8443)).Message);
             Assert.Equal("cert passwd file not exist.", Assert.Throws<Exception>(() => CertificateHelper.ImportCertificateAndAcl(pfx, passwd + ".missing", 8443)).Message);
+            Assert.DoesNotContain("pw-123", Assert.Throws<Exception>(() => CertificateHelper.ImportCertificate("pw-123", pfx + ".missing")).Message);
             Assert.Equal("cert port is invalid.", Assert.Throws<Exception>(() => CertificateHelper.ImportCertificateAndAcl(pfx, passwd, 70000)).Message);
             Assert.Equal(second.Length, File.ReadAllLines(state).Length);
         }

@@ -76,6 +76,18 @@ namespace Security.Tests
 
             string second = new WatermarkExt().FileConversion("uid-7", "job-2", Job((int)PdfWatermarkFontMode.Tile, 30), input);
             Assert.Matches(@"report_watermarked_\d{14}\.pdf$", second);
+
+            string turned = DocFiles.Pdf(Path.Combine(_folder, "turned.pdf"), 400, 500, null, "Turned page");
+            using (var document = PdfSharp.Pdf.IO.PdfReader.Open(turned, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify))
+            {
+                document.Pages[0].Rotate = 90;
+                document.Save(turned);
+            }
+            using (var document = UglyToad.PdfPig.PdfDocument.Open(new WatermarkExt().FileConversion("uid-7", "job-3", Job((int)PdfWatermarkFontMode.Tile, 30), turned)))
+            {
+                Assert.Equal(500, document.GetPage(1).Width, 0);
+                Assert.Equal(400, document.GetPage(1).Height, 0);
+            }
         }
 
         [Fact]

@@ -205,7 +205,7 @@ namespace NSEC.Util
             }
             catch(Exception e)
             {
-                throw new Exception("ExecuteCommand " + fileName + " " + arguments + " Exception:" + e.Message);
+                throw new Exception("ExecuteCommand " + fileName + " Exception:" + e.Message);
             }
 
             return output;

@@ -83,11 +83,11 @@ namespace NSEC.Util
             theString = theString.Replace("<", "&lt;");
             theString = theString.Replace(" ", "&nbsp;");
             theString = theString.Replace("\"", "&quot;");
-            theString = theString.Replace("\\", "&quot;");
+            theString = theString.Replace("\\", "&#92;");
             theString = theString.Replace("'", "&#39;");
             theString = theString.Replace("\n", "<br/>");
             theString = theString.Replace("'", "&#39;");
-            theString = theString.Replace("\r\n", "<br>\r\n");
+            theString = theString.Replace("\r<br/>", "<br>\r\n");
             return theString;
         }
     }

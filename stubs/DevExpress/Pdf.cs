@@ -53,7 +53,13 @@ namespace DevExpress.Pdf
                 ? new PdfRectangle(page.CropBox.Width, page.CropBox.Height)
                 : new PdfRectangle(0, 0);
             MediaBox = new PdfRectangle(page.MediaBox.Width, page.MediaBox.Height);
+            Rotate = page.Rotate;
         }
+
+        /// <summary>
+        /// The page's /Rotate: degrees it is turned clockwise when shown, a multiple of 90.
+        /// </summary>
+        public int Rotate { get; private set; }
 
         public PdfRectangle CropBox { get; private set; }
 
@@ -168,6 +174,17 @@ namespace DevExpress.Pdf
             }
             _file = file;
             _document = null;
+        }
+
+        /// <summary>
+        /// Reads the whole stream now; GetText and CreateBitmap need a document loaded from a file.
+        /// </summary>
+        public void LoadDocument(Stream stream)
+        {
+            var content = new MemoryStream();
+            stream.CopyTo(content);
+            _file = null;
+            _document = new PdfDocument(content.ToArray());
         }
 
         /// <summary>

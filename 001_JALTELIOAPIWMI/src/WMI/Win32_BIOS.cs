@@ -5,8 +5,8 @@ using static JALTELIO.API.WMI.Util;
 
 namespace JALTELIO.API.WMI.WMI {
     /// <summary>
-    /// Shape of the stored BIOS entry. Query fills only seven of these fields, and the others stay
-    /// null in the JSON.
+    /// Shape of the stored BIOS entry. Query fills only seven of these fields, and the others are
+    /// left out of the JSON.
     /// </summary>
     public class Win32_BIOS2 {
         public string[] BIOSVersion;
@@ -31,7 +31,7 @@ namespace JALTELIO.API.WMI.WMI {
 
         /// <summary>
         /// Rebuilds the entry on each run. With several instances, each one overwrites the same
-        /// object, so the last one wins. With none, an object with every field null is stored.
+        /// object, so the last one wins. With none, an empty object is stored.
         /// </summary>
         override public void Query() {
 
@@ -59,7 +59,7 @@ namespace JALTELIO.API.WMI.WMI {
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_BIOS);
+            string lstString = JsonConvert.SerializeObject(_Win32_BIOS, settings);
             // This key becomes the entry's type in snapshots and sets its place in the sorted
             // list.
             lock (htSets.SyncRoot) {

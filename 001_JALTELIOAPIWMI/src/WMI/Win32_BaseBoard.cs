@@ -69,7 +69,7 @@ namespace JALTELIO.API.WMI.WMI {
     }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_BaseBoard);
+            string lstString = JsonConvert.SerializeObject(_Win32_BaseBoard, settings);
             lock (htSets.SyncRoot) {
                 // The key is the entry's type in snapshots, and a change to any board field
                 // changes the snapshot hash.

@@ -49,7 +49,7 @@ namespace JALTELIO.API.WMI.WMI
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.NullValueHandling = NullValueHandling.Ignore;
 
-            string json = JsonConvert.SerializeObject(physicalMemoryList);
+            string json = JsonConvert.SerializeObject(physicalMemoryList, settings);
 
             // Other parts of the tool share this table, so writes go through its SyncRoot lock.
             lock (htSets.SyncRoot)

@@ -73,7 +73,29 @@ namespace JALTELIO.API.WMI.WMI
             {
                 var physicalMemory = new Win32_PhysicalMemoryArray2
                 {
+                    Caption = Util.GetPropertyString(mo, "Caption"),
+                    CreationClassName = Util.GetPropertyString(mo, "CreationClassName"),
+                    Depth = Util.GetPropertyUInt32(mo, "Depth"),
+                    Description = Util.GetPropertyString(mo, "Description"),
+                    Height = Util.GetPropertyUInt32(mo, "Height"),
+                    Location = Util.GetPropertyUInt16(mo, "Location"),
                     Manufacturer = Util.GetPropertyString(mo, "Manufacturer"),
+                    MaxCapacity = Util.GetPropertyUInt32(mo, "MaxCapacity"),
+                    MaxCapacityEx = Util.GetPropertyUInt64(mo, "MaxCapacityEx"),
+                    MemoryDevices = Util.GetPropertyUInt16(mo, "MemoryDevices"),
+                    MemoryErrorCorrection = Util.GetPropertyUInt16(mo, "MemoryErrorCorrection"),
+                    Model = Util.GetPropertyString(mo, "Model"),
+                    Name = Util.GetPropertyString(mo, "Name"),
+                    OtherIdentifyingInfo = Util.GetPropertyString(mo, "OtherIdentifyingInfo"),
+                    PartNumber = Util.GetPropertyString(mo, "PartNumber"),
+                    SerialNumber = Util.GetPropertyString(mo, "SerialNumber"),
+                    SKU = Util.GetPropertyString(mo, "SKU"),
+                    Status = Util.GetPropertyString(mo, "Status"),
+                    Tag = Util.GetPropertyString(mo, "Tag"),
+                    Use = Util.GetPropertyUInt16(mo, "Use"),
+                    Version = Util.GetPropertyString(mo, "Version"),
+                    Weight = Util.GetPropertyUInt32(mo, "Weight"),
+                    Width = Util.GetPropertyUInt32(mo, "Width"),
                 };
                 physicalMemoryList.Add(physicalMemory);
             }
@@ -81,7 +103,7 @@ namespace JALTELIO.API.WMI.WMI
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.NullValueHandling = NullValueHandling.Ignore;
 
-            string jsonWithoutNull = JsonConvert.SerializeObject(physicalMemoryList);
+            string jsonWithoutNull = JsonConvert.SerializeObject(physicalMemoryList, settings);
 
             // The lock on SyncRoot keeps this write from clashing with other users of the shared
             // table.

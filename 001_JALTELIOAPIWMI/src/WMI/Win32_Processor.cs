@@ -117,7 +117,7 @@ namespace JALTELIO.API.WMI.WMI {
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_Processor);
+            string lstString = JsonConvert.SerializeObject(_Win32_Processor, settings);
             lock (htSets.SyncRoot) {
                 // The key becomes the entry's type, and its JSON is Base64-encoded into each
                 // snapshot.

@@ -15,9 +15,11 @@ namespace JALTELIO.API.WMI.WMI {
 
         //quick way to display the list into the console and seperate the objects with the "-----" line
         public static void Print() {
-            foreach (System.Collections.DictionaryEntry de in htSets) {
-                Console.WriteLine(de.Value as string);
-                Console.WriteLine("----------------------------------------");
+            lock (htSets.SyncRoot) {
+                foreach (System.Collections.DictionaryEntry de in htSets) {
+                    Console.WriteLine(de.Value as string);
+                    Console.WriteLine("----------------------------------------");
+                }
             }
         }
     }

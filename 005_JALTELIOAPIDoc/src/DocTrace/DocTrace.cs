@@ -160,8 +160,7 @@ namespace JALTELIO.API.Doc.DocTrace
         {
             Boolean isSuccess = false;
 
-            // Every backend currently returns false even when the write happened, so the result
-            // cannot confirm success.
+            // True when the trace was written, or already ended with this uid's entry.
             var DocType = GetDocType(file);
             if (DocType == DocTypeWord)
             {

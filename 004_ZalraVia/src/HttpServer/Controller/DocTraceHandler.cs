@@ -28,7 +28,7 @@ namespace ZalraVia.HttpServer.Controller
                 }
 
                 var res = DocTrace.SetDocTraceInfo(path, force, clickId);
-                if (res)
+                if (!res)
                 {
                     throw new Exception("SetDocTrace failed");
                 }

@@ -230,7 +230,8 @@ namespace JALTELIO.API.Doc.DocText.PDFWatermark
                 }
             }
 
-            if (!trimmed.StartsWith("#", StringComparison.Ordinal))
+            // Only hex digits take the "#"; a colour name such as "red" is read as it is.
+            if (!trimmed.StartsWith("#", StringComparison.Ordinal) && Array.TrueForAll(trimmed.ToCharArray(), Uri.IsHexDigit))
             {
                 trimmed = "#" + trimmed;
             }

@@ -31,6 +31,13 @@ namespace JALTELIO.API.Doc.DocText.PDFWatermark
                 // are in points, 72 per inch.
                 float pageWidth = (float)(page.CropBox.Width <= 0 ? page.MediaBox.Width : page.CropBox.Width);
                 float pageHeight = (float)(page.CropBox.Height <= 0 ? page.MediaBox.Height : page.CropBox.Height);
+                // A page turned by 90 or 270 degrees is shown, and rendered, with its sides swapped.
+                if (page.Rotate % 180 != 0)
+                {
+                    float boxWidth = pageWidth;
+                    pageWidth = pageHeight;
+                    pageHeight = boxWidth;
+                }
                 // Example: a 612 × 792 point page at 200 DPI gives 1700 × 2200 pixels. Each side
                 // is at least 1.
                 int widthPixels = Math.Max(1, (int)Math.Ceiling(pageWidth * dpi / 72f));

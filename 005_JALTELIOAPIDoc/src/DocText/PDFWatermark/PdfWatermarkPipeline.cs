@@ -153,7 +153,8 @@ namespace JALTELIO.API.Doc.DocText.PDFWatermark
 		{
 			using (PdfDocumentProcessor pdfDocumentProcessor = new PdfDocumentProcessor())
 			{
-				pdfDocumentProcessor.LoadDocument(pdfPath);
+				// Loaded from a copy in memory, so no handle on the file stops the save over it.
+				pdfDocumentProcessor.LoadDocument(new MemoryStream(File.ReadAllBytes(pdfPath)));
 				if (pdfDocumentProcessor.Document == null || pdfDocumentProcessor.Document.CustomProperties == null)
 				{
 					throw new InvalidOperationException("Unable to access PDF custom properties.");

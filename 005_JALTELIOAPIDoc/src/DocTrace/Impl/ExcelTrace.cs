@@ -84,17 +84,24 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
                     else if (extFormat == ".xlsx")
                     {
                         SetExcelTraceXlsx(file, newDoc.OuterXml);
+                        isSuccess = true;
 
                     }
                     else
                     {
                         SetExccelTrace(file, newDoc);
+                        isSuccess = true;
                     }
                 }
                 catch (Exception ex)
                 {
                     Logger.Log(LOG_LEVEL.ERROR, ex, "ExcelError!!");
                 }
+            }
+            else
+            {
+                // The trace already ends with this uid's entry.
+                isSuccess = true;
             }
 
             return isSuccess;
@@ -148,7 +155,7 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
             {
                 try
                 {
-                    using (FileStream s = new FileStream(file, FileMode.Open))
+                    using (FileStream s = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         workbook.LoadDocument(s);
                     }
@@ -207,6 +214,7 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
             }
             catch
             {
+                throw;
             }
         }
 
@@ -221,8 +229,8 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
             {
                 using (Workbook workbook = new Workbook())
                 {
-                    // Invalid workbooks throw here and so are never saved. The outer catch
-                    // swallows the error.
+                    // Invalid workbooks throw here and so are never saved. SetDocTraceInfo logs
+                    // the error and reports failure.
                     workbook.Options.Import.ThrowExceptionOnInvalidDocument = true;
                     workbook.LoadDocument(file);
 
@@ -254,6 +262,7 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
             }
             catch
             {
+                throw;
             }
         }
     }

@@ -1,5 +1,6 @@
 using NSEC.Util;
 using System;
+using System.IO;
 using System.Xml;
 
 namespace JALTELIO.API.Doc.DocTrace.Impl
@@ -74,7 +75,8 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
                 {
                     try
                     {
-                        pdfProcessor.LoadDocument(file);
+                        // Loaded from a copy in memory, so no handle on the file stops the save over it.
+                        pdfProcessor.LoadDocument(new MemoryStream(File.ReadAllBytes(file)));
                         DevExpress.Pdf.PdfDocument document = pdfProcessor.Document;
                         DevExpress.Pdf.Xmp.XmpDocument xmpDoc;
                         // Metadata that is missing or empty starts a new XMP document. Otherwise
@@ -95,13 +97,20 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
                         customProp[DocTraceConfig.SIG] = Base64Ex.Base64EncodeExUTF8(newDoc.InnerXml);
                         document.SetMetadata(xmpDoc);
                         // The file is saved in place over the one that was loaded. Errors are
-                        // swallowed.
+                        // logged and reported as failure.
                         pdfProcessor.SaveDocument(file);
+                        isSuccess = true;
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        Logger.Log(LOG_LEVEL.ERROR, ex, "PdfError!!");
                     }
                 }
+            }
+            else
+            {
+                // The trace already ends with this uid's entry.
+                isSuccess = true;
             }
 
             return isSuccess;

@@ -120,23 +120,31 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
                         }
 
                         // Extensions not listed here are never saved, so changes to them are lost
-                        // without any error.
+                        // and reported as failure.
                         var fileExtension = Path.GetExtension(file).ToLower();
                         if (fileExtension.Equals(".docx"))
                         {
                             doc.SaveDocument(file, DevExpress.XtraRichEdit.DocumentFormat.OpenXml);
+                            isSuccess = true;
                         }
                         else if (fileExtension.Equals(".doc") ||
                                  fileExtension.Equals(".wps") ||
                                  fileExtension.Equals(".wpt"))
                         {
                             doc.SaveDocument(file, DevExpress.XtraRichEdit.DocumentFormat.Doc);
+                            isSuccess = true;
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        Logger.Log(LOG_LEVEL.ERROR, ex, "WordError!!");
                     }
                 }
+            }
+            else
+            {
+                // The trace already ends with this uid's entry.
+                isSuccess = true;
             }
 
             return isSuccess;
