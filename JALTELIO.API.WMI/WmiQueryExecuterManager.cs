@@ -36,8 +36,8 @@ namespace JALTELIO.API.WMI {
         /// still write its entry.
         /// </summary>
         public void Stop() {
-            foreach (WmiQueryExecuter wrs in lstExecuter) {
-                wrs.Stop();
+            foreach (WmiQueryExecuter executer in lstExecuter) {
+                executer.Stop();
             }
 
         }
@@ -55,7 +55,7 @@ namespace JALTELIO.API.WMI {
                     // The hash input follows the table's enumeration order, not the sorted order
                     // of objects.
                     sb.Append(data);
-                    d.objects.Add(new WmiObject(type, Convert.ToBase64String(ASCIIEncoding.UTF8.GetBytes(data))));
+                    d.objects.Add(new WmiObject(type, Convert.ToBase64String(Encoding.UTF8.GetBytes(data))));
                 }
             }
             // Sorting by key gives consumers the same order on every call.

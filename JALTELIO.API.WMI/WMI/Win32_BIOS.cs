@@ -59,11 +59,11 @@ namespace JALTELIO.API.WMI.WMI {
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_BIOS, settings);
+            string json = JsonConvert.SerializeObject(_Win32_BIOS, settings);
             // This key becomes the entry's type in snapshots and sets its place in the sorted
             // list.
             lock (htSets.SyncRoot) {
-                htSets["Win32_BIOS2"] = lstString;
+                htSets["Win32_BIOS2"] = json;
             }
         }
     }

@@ -59,21 +59,21 @@ namespace JALTELIO.API.WMI.WMI {
                 _Win32_BaseBoard.OtherIdentifyingInfo = GetPropertyString(managementObject, "OtherIdentifyingInfo");
                 _Win32_BaseBoard.PartNumber = GetPropertyString(managementObject, "PartNumber");
                 _Win32_BaseBoard.Product = GetPropertyString(managementObject, "Product");
-                _Win32_BaseBoard.RequirementsDescription = GetPropertyString(managementObject, "RequirementsDescription"); ;
-                _Win32_BaseBoard.SerialNumber = GetPropertyString(managementObject, "SerialNumber"); ;
-                _Win32_BaseBoard.SKU = GetPropertyString(managementObject, "SKU"); ;
-                _Win32_BaseBoard.SlotLayout = GetPropertyString(managementObject, "SlotLayout"); ;
-                _Win32_BaseBoard.Status = GetPropertyString(managementObject, "Status"); ;
-                _Win32_BaseBoard.Tag = GetPropertyString(managementObject, "Tag"); ;
-                _Win32_BaseBoard.Version = GetPropertyString(managementObject, "Version"); ;
+                _Win32_BaseBoard.RequirementsDescription = GetPropertyString(managementObject, "RequirementsDescription");
+                _Win32_BaseBoard.SerialNumber = GetPropertyString(managementObject, "SerialNumber");
+                _Win32_BaseBoard.SKU = GetPropertyString(managementObject, "SKU");
+                _Win32_BaseBoard.SlotLayout = GetPropertyString(managementObject, "SlotLayout");
+                _Win32_BaseBoard.Status = GetPropertyString(managementObject, "Status");
+                _Win32_BaseBoard.Tag = GetPropertyString(managementObject, "Tag");
+                _Win32_BaseBoard.Version = GetPropertyString(managementObject, "Version");
     }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_BaseBoard, settings);
+            string json = JsonConvert.SerializeObject(_Win32_BaseBoard, settings);
             lock (htSets.SyncRoot) {
                 // The key is the entry's type in snapshots, and a change to any board field
                 // changes the snapshot hash.
-                htSets["Win32_BaseBoard"] = lstString;
+                htSets["Win32_BaseBoard"] = json;
             }
         }
     }

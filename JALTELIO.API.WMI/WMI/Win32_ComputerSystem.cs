@@ -94,10 +94,10 @@ namespace JALTELIO.API.WMI.WMI {
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_ComputerSystem, settings);
+            string json = JsonConvert.SerializeObject(_Win32_ComputerSystem, settings);
             lock (htSets.SyncRoot) {
                 // Replaced whole under the shared lock, which snapshots also take.
-                htSets["Win32_ComputerSystem"] = lstString;
+                htSets["Win32_ComputerSystem"] = json;
             }
             
         }

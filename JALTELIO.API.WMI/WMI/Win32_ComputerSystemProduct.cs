@@ -51,11 +51,11 @@ namespace JALTELIO.API.WMI.WMI {
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_ComputerSystemProduct, settings);
+            string json = JsonConvert.SerializeObject(_Win32_ComputerSystemProduct, settings);
             lock (htSets.SyncRoot) {
                 // Replaced whole under the shared lock, so a snapshot sees either the old JSON or
                 // the new one, never a mix.
-                htSets["Win32_ComputerSystemProduct"] = lstString;
+                htSets["Win32_ComputerSystemProduct"] = json;
             }
         }
     }

@@ -63,11 +63,11 @@ namespace JALTELIO.API.WMI.WMI {
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_DesktopMonitor, settings);
+            string json = JsonConvert.SerializeObject(_Win32_DesktopMonitor, settings);
             lock (htSets.SyncRoot) {
                 // The key is the entry's type in snapshots. Any change to the list changes the
                 // snapshot hash.
-                htSets["Win32_DesktopMonitor"] = lstString;
+                htSets["Win32_DesktopMonitor"] = json;
             }
         }
     }

@@ -64,9 +64,9 @@ namespace JALTELIO.API.WMI.WMI {
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_DiskDrive, settings);
+            string json = JsonConvert.SerializeObject(_Win32_DiskDrive, settings);
             lock (htSets.SyncRoot) {
-                htSets["Win32_DiskDrive"] = lstString;
+                htSets["Win32_DiskDrive"] = json;
             }
 
         }

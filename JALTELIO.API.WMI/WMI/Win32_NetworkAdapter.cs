@@ -73,10 +73,10 @@ namespace JALTELIO.API.WMI.WMI {
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_NetworkAdapter, settings);
+            string json = JsonConvert.SerializeObject(_Win32_NetworkAdapter, settings);
             // Taken only for the assignment, so the slow query above never blocks the readers.
             lock (htSets.SyncRoot) {
-                htSets["Win32_NetworkAdapter"] = lstString;
+                htSets["Win32_NetworkAdapter"] = json;
             }
         }
     }

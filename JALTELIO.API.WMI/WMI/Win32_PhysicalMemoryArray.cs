@@ -66,12 +66,12 @@ namespace JALTELIO.API.WMI.WMI
             var searcher = new ManagementObjectSearcher(scope, query);
 
             // 用于存储查询结果的列表
-            var physicalMemoryList = new List<Win32_PhysicalMemoryArray2>();
+            var memoryArrayList = new List<Win32_PhysicalMemoryArray2>();
 
             // 遍历查询结果
             foreach (ManagementObject mo in searcher.Get())
             {
-                var physicalMemory = new Win32_PhysicalMemoryArray2
+                var memoryArray = new Win32_PhysicalMemoryArray2
                 {
                     Caption = Util.GetPropertyString(mo, "Caption"),
                     CreationClassName = Util.GetPropertyString(mo, "CreationClassName"),
@@ -97,13 +97,13 @@ namespace JALTELIO.API.WMI.WMI
                     Weight = Util.GetPropertyUInt32(mo, "Weight"),
                     Width = Util.GetPropertyUInt32(mo, "Width"),
                 };
-                physicalMemoryList.Add(physicalMemory);
+                memoryArrayList.Add(memoryArray);
             }
 
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.NullValueHandling = NullValueHandling.Ignore;
 
-            string jsonWithoutNull = JsonConvert.SerializeObject(physicalMemoryList, settings);
+            string jsonWithoutNull = JsonConvert.SerializeObject(memoryArrayList, settings);
 
             // The lock on SyncRoot keeps this write from clashing with other users of the shared
             // table.

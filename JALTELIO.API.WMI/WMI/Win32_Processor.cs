@@ -69,59 +69,59 @@ namespace JALTELIO.API.WMI.WMI {
             foreach (ManagementObject managementObject in searcher.Get()) {
                 // A new object for each processor, so a value missing on a second socket does not
                 // inherit one from the first.
-                Win32_Processor2 proccessor = new Win32_Processor2();
+                Win32_Processor2 processor = new Win32_Processor2();
                 // Values are converted through their text, e.g. an Architecture of 9 becomes "9"
                 // and then 9. Anything above 65535 reads as 0.
-                proccessor.Architecture = GetPropertyUInt16(managementObject, "Architecture");
-                proccessor.Family = GetPropertyUInt16(managementObject, "Family"); ;
-                proccessor.Level = GetPropertyUInt16(managementObject, "Level"); ;
+                processor.Architecture = GetPropertyUInt16(managementObject, "Architecture");
+                processor.Family = GetPropertyUInt16(managementObject, "Family");
+                processor.Level = GetPropertyUInt16(managementObject, "Level");
                 // The current load changes between runs, so this entry and the snapshot hash can
                 // change every 30 seconds even when the hardware does not.
-                proccessor.LoadPercentage = GetPropertyUInt16(managementObject, "LoadPercentage") ;
-                proccessor.ProcessorType = GetPropertyUInt16(managementObject, "ProcessorType"); ;
-                proccessor.Revision = GetPropertyUInt16(managementObject, "Revision"); ;
+                processor.LoadPercentage = GetPropertyUInt16(managementObject, "LoadPercentage");
+                processor.ProcessorType = GetPropertyUInt16(managementObject, "ProcessorType");
+                processor.Revision = GetPropertyUInt16(managementObject, "Revision");
                 // Cache sizes and clock speeds use uint. A MaxClockSpeed of 3600 is stored as
                 // 3600.
-                proccessor.L2CacheSize = GetPropertyUInt32(managementObject, "L2CacheSize");
-                proccessor.L2CacheSpeed = GetPropertyUInt32(managementObject, "L2CacheSpeed");
-                proccessor.L3CacheSize = GetPropertyUInt32(managementObject, "L3CacheSize");
-                proccessor.L3CacheSpeed = GetPropertyUInt32(managementObject, "L3CacheSpeed");
-                proccessor.MaxClockSpeed = GetPropertyUInt32(managementObject, "MaxClockSpeed");
-                proccessor.NumberOfCores = GetPropertyUInt32(managementObject, "NumberOfCores");
-                proccessor.NumberOfEnabledCore = GetPropertyUInt32(managementObject, "NumberOfEnabledCore");
-                proccessor.NumberOfLogicalProcessors = GetPropertyUInt32(managementObject, "NumberOfLogicalProcessors");
-                proccessor.ThreadCount = GetPropertyUInt32(managementObject, "ThreadCount");
+                processor.L2CacheSize = GetPropertyUInt32(managementObject, "L2CacheSize");
+                processor.L2CacheSpeed = GetPropertyUInt32(managementObject, "L2CacheSpeed");
+                processor.L3CacheSize = GetPropertyUInt32(managementObject, "L3CacheSize");
+                processor.L3CacheSpeed = GetPropertyUInt32(managementObject, "L3CacheSpeed");
+                processor.MaxClockSpeed = GetPropertyUInt32(managementObject, "MaxClockSpeed");
+                processor.NumberOfCores = GetPropertyUInt32(managementObject, "NumberOfCores");
+                processor.NumberOfEnabledCore = GetPropertyUInt32(managementObject, "NumberOfEnabledCore");
+                processor.NumberOfLogicalProcessors = GetPropertyUInt32(managementObject, "NumberOfLogicalProcessors");
+                processor.ThreadCount = GetPropertyUInt32(managementObject, "ThreadCount");
                 // Strings stay null when absent, unlike the numeric fields above, which become 0.
-                proccessor.AssetTag = GetPropertyString(managementObject, "AssetTag");
-                proccessor.Caption = GetPropertyString(managementObject, "Caption");
-                proccessor.CreationClassName = GetPropertyString(managementObject, "CreationClassName");
-                proccessor.Description = GetPropertyString(managementObject, "Description");
-                proccessor.DeviceID = GetPropertyString(managementObject, "DeviceID");
-                proccessor.ErrorDescription = GetPropertyString(managementObject, "ErrorDescription");
-                proccessor.Name = GetPropertyString(managementObject, "Name");
-                proccessor.OtherFamilyDescription = GetPropertyString(managementObject, "OtherFamilyDescription");
-                proccessor.PartNumber = GetPropertyString(managementObject, "PartNumber");
-                proccessor.PNPDeviceID = GetPropertyString(managementObject, "PNPDeviceID");
-                proccessor.ProcessorId = GetPropertyString(managementObject, "ProcessorId");
-                proccessor.Role = GetPropertyString(managementObject, "Role");
-                proccessor.SerialNumber = GetPropertyString(managementObject, "SerialNumber");
-                proccessor.SocketDesignation = GetPropertyString(managementObject, "SocketDesignation");
-                proccessor.Status = GetPropertyString(managementObject, "Status");
-                proccessor.Stepping = GetPropertyString(managementObject, "Stepping");
-                proccessor.SystemCreationClassName = GetPropertyString(managementObject, "SystemCreationClassName");
-                proccessor.SystemName = GetPropertyString(managementObject, "SystemName");
-                proccessor.UniqueId = GetPropertyString(managementObject, "UniqueId");
-                proccessor.Version = GetPropertyString(managementObject, "Version");
+                processor.AssetTag = GetPropertyString(managementObject, "AssetTag");
+                processor.Caption = GetPropertyString(managementObject, "Caption");
+                processor.CreationClassName = GetPropertyString(managementObject, "CreationClassName");
+                processor.Description = GetPropertyString(managementObject, "Description");
+                processor.DeviceID = GetPropertyString(managementObject, "DeviceID");
+                processor.ErrorDescription = GetPropertyString(managementObject, "ErrorDescription");
+                processor.Name = GetPropertyString(managementObject, "Name");
+                processor.OtherFamilyDescription = GetPropertyString(managementObject, "OtherFamilyDescription");
+                processor.PartNumber = GetPropertyString(managementObject, "PartNumber");
+                processor.PNPDeviceID = GetPropertyString(managementObject, "PNPDeviceID");
+                processor.ProcessorId = GetPropertyString(managementObject, "ProcessorId");
+                processor.Role = GetPropertyString(managementObject, "Role");
+                processor.SerialNumber = GetPropertyString(managementObject, "SerialNumber");
+                processor.SocketDesignation = GetPropertyString(managementObject, "SocketDesignation");
+                processor.Status = GetPropertyString(managementObject, "Status");
+                processor.Stepping = GetPropertyString(managementObject, "Stepping");
+                processor.SystemCreationClassName = GetPropertyString(managementObject, "SystemCreationClassName");
+                processor.SystemName = GetPropertyString(managementObject, "SystemName");
+                processor.UniqueId = GetPropertyString(managementObject, "UniqueId");
+                processor.Version = GetPropertyString(managementObject, "Version");
 
-                _Win32_Processor.Add(proccessor);
+                _Win32_Processor.Add(processor);
             }
             var settings = new Newtonsoft.Json.JsonSerializerSettings();
             settings.NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore;
-            string lstString = JsonConvert.SerializeObject(_Win32_Processor, settings);
+            string json = JsonConvert.SerializeObject(_Win32_Processor, settings);
             lock (htSets.SyncRoot) {
                 // The key becomes the entry's type, and its JSON is Base64-encoded into each
                 // snapshot.
-                htSets["Win32_Processor"] = lstString;
+                htSets["Win32_Processor"] = json;
             }
 
         }
