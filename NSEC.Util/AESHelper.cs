@@ -73,7 +73,7 @@ namespace NSEC.Util
                 byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
                 return Convert.ToBase64String(resultArray);
             }
-            catch(Exception eyy)
+            catch(Exception)
             {
                 throw;
             }
@@ -127,7 +127,7 @@ namespace NSEC.Util
                 byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
                 return Encoding.UTF8.GetString(resultArray);
             }
-            catch (Exception eyy)
+            catch (Exception)
             {
                 throw;
             }
@@ -156,8 +156,7 @@ namespace NSEC.Util
                     foreach (var item in parsingUrl)
                     {
                         //密钥
-                        List<Secret> temp = list;
-                        encryptText = AESEncrypt(JsonConvert.SerializeObject(temp), item.random_secret_key, "", PaddingMode.PKCS7, CipherMode.ECB);
+                        encryptText = AESEncrypt(JsonConvert.SerializeObject(list), item.random_secret_key, "", PaddingMode.PKCS7, CipherMode.ECB);
                     }
                 }
             }

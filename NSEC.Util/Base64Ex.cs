@@ -25,7 +25,7 @@ namespace NSEC.Util
                 if (i == len)
                 {
                     result += encodeChars[c1 >> 2];
-                    result += encodeChars[(int)((c1 & 0x3) << 4)];
+                    result += encodeChars[(c1 & 0x3) << 4];
                     result += "==";
                     break;
                 }
@@ -33,15 +33,15 @@ namespace NSEC.Util
                 if (i == len)
                 {
                     result += encodeChars[c1 >> 2];
-                    result += encodeChars[(int)(((c1 & 0x3) << 4) | ((c2 & 0xF0) >> 4))];
-                    result += encodeChars[(int)((c2 & 0xF) << 2)];
+                    result += encodeChars[((c1 & 0x3) << 4) | ((c2 & 0xF0) >> 4)];
+                    result += encodeChars[(c2 & 0xF) << 2];
                     result += "=";
                     break;
                 }
                 Byte c3 = str[i++];
                 result += encodeChars[c1 >> 2];
-                result += encodeChars[(int)(((c1 & 0x3) << 4) | ((c2 & 0xF0) >> 4))];
-                result += encodeChars[(int)(((c2 & 0xF) << 2) | ((c3 & 0xC0) >> 6))];
+                result += encodeChars[((c1 & 0x3) << 4) | ((c2 & 0xF0) >> 4)];
+                result += encodeChars[((c2 & 0xF) << 2) | ((c3 & 0xC0) >> 6)];
                 result += encodeChars[c3 & 63];
             }
             return result;

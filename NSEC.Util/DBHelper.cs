@@ -58,8 +58,7 @@ namespace NSEC.Util
 
             if (row is DateTime)
             {
-                DateTime val = (DateTime)row;
-                return val;
+                return (DateTime)row;
             }
 
             DateTime result;
