@@ -16,7 +16,7 @@ namespace JALTELIO.API.Doc.DocText
         /// <summary>
         /// Only one permit, so a second call waits until the current conversion finishes.
         /// </summary>
-        private static readonly SemaphoreSlim ConversionGate = new SemaphoreSlim(1, 1);
+        private static readonly SemaphoreSlim ConversionGate = new SemaphoreSlim(MaxConcurrentJobs, MaxConcurrentJobs);
         private const int MaxConcurrentJobs = 1;
         private const int DefaultDpi = 200;
         private const int MinDpi = 72;
@@ -48,7 +48,7 @@ namespace JALTELIO.API.Doc.DocText
                 throw new ArgumentException("Watermark job cannot be null.", "job");
             }
 
-            return FileConversionAsync(BuildSampleRequest(uid, id, job, inputPdfPath), CancellationToken.None).GetAwaiter().GetResult();
+            return FileConversionAsync(BuildRequest(uid, id, job, inputPdfPath), CancellationToken.None).GetAwaiter().GetResult();
         }
 
         public static PdfWatermarkMarker ReadWatermarkMarker(string pdfPath)
@@ -110,7 +110,7 @@ namespace JALTELIO.API.Doc.DocText
             }
         }
 
-        private static PdfWatermarkPipelineRequest BuildSampleRequest(string uid, string id, PdfWatermarkJob job, string inputPdfPath)
+        private static PdfWatermarkPipelineRequest BuildRequest(string uid, string id, PdfWatermarkJob job, string inputPdfPath)
         {
             var outputPdfPath = BuildOutputPath(inputPdfPath);
             var requestedDpi = job.Dpi;

@@ -89,18 +89,18 @@ namespace JALTELIO.API.Doc.DocTrace
 
             // Any type other than Word, Excel or PDF throws, PowerPoint included, rather than
             // returning false.
-            var DocType = GetDocType(file);
-            if (DocType == DocTypeWord)
+            var docType = GetDocType(file);
+            if (docType == DocTypeWord)
             {
                 // word
                 isGet = WordTrace.GetRawDocTraceInfo(file, ref xml);
             }
-            else if (DocType == DocTypeExcel)
+            else if (docType == DocTypeExcel)
             {
                 // excel
                 isGet = ExcelTrace.GetRawDocTraceInfo(file, ref xml);
             }
-            else if (DocType == DocTypePdf)
+            else if (docType == DocTypePdf)
             {
                 // pdf
                 isGet = PdfTrace.GetRawDocTraceInfo(file, ref xml);
@@ -126,18 +126,18 @@ namespace JALTELIO.API.Doc.DocTrace
 
             // info is appended to, not cleared, so pass a fresh DocTraceInfo to avoid duplicate
             // entries.
-            var DocType = GetDocType(file);
-            if (DocType == DocTypeWord)
+            var docType = GetDocType(file);
+            if (docType == DocTypeWord)
             {
                 // word
                 isGet = WordTrace.GetDocTraceInfo(file, ref info);
             }
-            else if (DocType == DocTypeExcel)
+            else if (docType == DocTypeExcel)
             {
                 // excel
                 isGet = ExcelTrace.GetDocTraceInfo(file, ref info);
             }
-            else if (DocType == DocTypePdf)
+            else if (docType == DocTypePdf)
             {
                 // pdf
                 isGet = PdfTrace.GetDocTraceInfo(file, ref info);
@@ -161,18 +161,18 @@ namespace JALTELIO.API.Doc.DocTrace
             Boolean isSuccess = false;
 
             // True when the trace was written, or already ended with this uid's entry.
-            var DocType = GetDocType(file);
-            if (DocType == DocTypeWord)
+            var docType = GetDocType(file);
+            if (docType == DocTypeWord)
             {
                 // word
                 isSuccess = WordTrace.SetDocTraceInfo(file, force, trigger);
             }
-            else if (DocType == DocTypeExcel)
+            else if (docType == DocTypeExcel)
             {
                 // excel
                 isSuccess = ExcelTrace.SetDocTraceInfo(file, force, trigger);
             }
-            else if (DocType == DocTypePdf)
+            else if (docType == DocTypePdf)
             {
                 // pdf
                 isSuccess = PdfTrace.SetDocTraceInfo(file, force, trigger);

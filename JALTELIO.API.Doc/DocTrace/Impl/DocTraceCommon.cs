@@ -19,10 +19,10 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
 
             try
             {
-                var DocDoc = new XmlDocument();
-                DocDoc.LoadXml(xml);
+                var xmlDoc = new XmlDocument();
+                xmlDoc.LoadXml(xml);
 
-                XmlElement nodeInfo = (XmlElement)DocDoc.SelectSingleNode(DocTraceConfig.SIG);
+                XmlElement nodeInfo = (XmlElement)xmlDoc.SelectSingleNode(DocTraceConfig.SIG);
                 info.DocID = nodeInfo.GetAttribute("ID");
 
                 // The cast assumes every child is an element. A comment or text node makes it

@@ -32,7 +32,7 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
             }
             else if (extFormat == ".xlsx")
             {
-                isGet = GetRawExcelTraceXLSX(file, ref xml);
+                isGet = GetRawExcelTraceXlsx(file, ref xml);
             }
             else
             {
@@ -89,7 +89,7 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
                     }
                     else
                     {
-                        SetExccelTrace(file, newDoc);
+                        SetExcelTrace(file, newDoc);
                         isSuccess = true;
                     }
                 }
@@ -112,7 +112,7 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
         /// tag is not matched. Usually an XML declaration comes first. The first matching part
         /// wins.
         /// </summary>
-        private static bool GetRawExcelTraceXLSX(string file, ref string xml)
+        private static bool GetRawExcelTraceXlsx(string file, ref string xml)
         {
             bool isGet = false;
             try
@@ -223,7 +223,7 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
         /// </summary>
         /// <param name="file"></param>
         /// <param name="newDoc"></param>
-        private static void SetExccelTrace(string file, XmlDocument newDoc)
+        private static void SetExcelTrace(string file, XmlDocument newDoc)
         {
             try
             {

@@ -91,9 +91,9 @@ namespace JALTELIO.API.Doc.DocTrace.Impl
                             xmpDoc = DevExpress.Pdf.Xmp.XmpDocument.FromString(document.Metadata.Data);
                         }
 
-                        const string mycompanyUri = "https://www.docvendor.example";
-                        xmpDoc.RegisterNamespace(mycompanyUri, DocTraceConfig.SIG);
-                        var customProp = new DevExpress.Pdf.Xmp.CustomProperties(xmpDoc, mycompanyUri);
+                        const string traceNamespaceUri = "https://www.docvendor.example";
+                        xmpDoc.RegisterNamespace(traceNamespaceUri, DocTraceConfig.SIG);
+                        var customProp = new DevExpress.Pdf.Xmp.CustomProperties(xmpDoc, traceNamespaceUri);
                         customProp[DocTraceConfig.SIG] = Base64Ex.Base64EncodeExUTF8(newDoc.InnerXml);
                         document.SetMetadata(xmpDoc);
                         // The file is saved in place over the one that was loaded. Errors are
